@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using MetaVideoEditor;
 using MetaVideoEditorEvolved.Entity;
 using MetaVideoEditorEvolved.UI;
 using MetaVideoEditorEvolved.UI.Entity;
