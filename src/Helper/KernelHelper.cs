@@ -42,8 +42,24 @@ namespace MetaVideoEditorEvolved.Helper
         /// </summary>
         /// <returns></returns>
         public string ValidateModifiedItemCollection()
-        {          
-            return string.Empty;
+        {
+            StringBuilder errors = new StringBuilder();
+
+            foreach (var mediaItem in RetrieveMainNodesAsMediaItems().SelectMany(media => media.AsEnumerable()).Where(media => media.MveItem != null && media.MveItem.HasChanged))
+            {
+                var itemErrors = ValidateItem(mediaItem);
+                errors.Append(itemErrors);
+
+                // A valid item is written to the disk cache, where LoadItemFromCache reads it, and
+                // is no longer marked; an invalid one stays marked.
+                if (itemErrors.Length == 0)
+                {
+                    Serializer.Serialization(Path.Combine(mveEngine.ApplicationPaths.AppCachePath, mediaItem.MveItem.Id), mediaItem.MveItem);
+                    mediaItem.MveItem.HasChanged = false;
+                }
+            }
+
+            return errors.ToString();
         }
 
         /// <summary>
