@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using MetaVideoEditorEvolved.Entity;
 using Xunit;
@@ -23,6 +24,63 @@ namespace MetaVideoEditorEvolved.Tests
                 Assert.Equal("02", episode.MveItem.EpisodeNumber);
                 Assert.Equal(episode.MediaId.ToString(), episode.MveItem.Id);
                 Assert.Equal(6, library.Helper.ItemCount());
+            }
+        }
+
+        [Fact]
+        public void RefreshDataAndReloadItemCollectionSeeAFolderAddedOnDisk()
+        {
+            using (var library = new Library())
+            {
+                library.AddVideo("Brazil", "Brazil.avi");
+                library.Helper.RefreshData();
+                Assert.IsType<MovieMediaItem>(library.Find("Brazil"));
+
+                library.AddVideo("Casablanca", "Casablanca.avi");
+                library.Helper.ReloadItemCollection();
+                Assert.IsType<MovieMediaItem>(library.Find("Casablanca"));
+                Assert.Equal(8, library.Helper.ItemCount());
+            }
+        }
+
+        [Fact]
+        public void SetSelectedItemSelectsTheEngineItemAndNodeAndNullChangesNothing()
+        {
+            using (var library = new Library())
+            {
+                var serie = library.Find("Lost");
+                library.Helper.SetSelectedItem(serie);
+                library.Helper.SetSelectedItem(null);
+
+                var collection = mveEngine.Kernel.Instance.ItemCollection;
+                Assert.Same(serie.MveItem, collection.SelectedItem);
+                Assert.Equal(serie.MveItem.Id, collection.SelectedNode.Tag);
+                Assert.Equal("Lost", collection.SelectedNode.Name);
+                Assert.Equal("Season 1", collection.SelectedNode.Nodes[0].Name);
+            }
+        }
+
+        [Fact]
+        public void ExtractAvailableMediaTypesGivesEachTypeOnce()
+        {
+            using (var library = new Library())
+            {
+                library.AddVideo("Brazil", "Brazil.avi");
+                library.Helper.RefreshData();
+
+                Assert.Equal(new[] { "avi", null, "mkv", "mp4" }, library.Helper.ExtractAvailableMediaTypes());
+            }
+        }
+
+        [Fact]
+        public void ClearCheckedItemsEmptiesTheCheckedItems()
+        {
+            using (var library = new Library())
+            {
+                mveEngine.Kernel.Instance.ItemCollection.CheckedItems.Add(library.Find("Alien").MveItem);
+                library.Helper.ClearCheckedItems();
+
+                Assert.Empty(mveEngine.Kernel.Instance.ItemCollection.CheckedItems);
             }
         }
     }

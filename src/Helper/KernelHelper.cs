@@ -540,7 +540,7 @@ namespace MetaVideoEditorEvolved.Helper
         public void SyncItemToEngine(mveEngine.Item newItem)
         {
             var itemFromCache = UI.KernelSessionManager.SessionInstance.RealKernel.ItemCollection.ItemsList.First(i => i.Id == newItem.Id.ToString());
-            CopyDataFromCache(newItem, itemFromCache);
+            CopyDataFromCache(itemFromCache, newItem);
         }
 
         public string DownloadTrailer(TrailerMediaItem trailerFile, VideoMediaElement item)
