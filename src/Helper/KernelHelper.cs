@@ -369,7 +369,7 @@ namespace MetaVideoEditorEvolved.Helper
         /// local file. Exceptions are logged and rethrown, so a failed download leaves the item's
         /// trailer list untouched.
         /// </summary>
-        private string DownloadAndConverteTrailerFile(TrailerMediaItem trailerFile, VideoMediaElement item, bool convert, VideoType format)
+        private string DownloadAndConvertTrailerFile(TrailerMediaItem trailerFile, VideoMediaElement item, bool convert, VideoType format)
         {
             mveEngine.Logger.LoggerInstance.ReportVerbose("Start downloading trailer " + trailerFile.FilePath);
             try
@@ -545,12 +545,12 @@ namespace MetaVideoEditorEvolved.Helper
 
         public string DownloadTrailer(TrailerMediaItem trailerFile, VideoMediaElement item)
         {
-            return DownloadAndConverteTrailerFile(trailerFile, item, false, VideoType.None);            
+            return DownloadAndConvertTrailerFile(trailerFile, item, false, VideoType.None);            
         }
 
         public string DownloadAndConvertTrailer(TrailerMediaItem trailerFile, VideoMediaElement item, VideoType format)
         {
-            return DownloadAndConverteTrailerFile(trailerFile, item, true, format);
+            return DownloadAndConvertTrailerFile(trailerFile, item, true, format);
         }
         #endregion
     }
