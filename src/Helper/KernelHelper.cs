@@ -352,13 +352,13 @@ namespace MetaVideoEditorEvolved.Helper
         {
             if (System.IO.File.Exists(mveEngine.Config.Instance.VlcPath))
             {
-                System.Diagnostics.ProcessStartInfo t = new System.Diagnostics.ProcessStartInfo();
-                t.FileName = mveEngine.Config.Instance.VlcPath;
+                System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+                startInfo.FileName = mveEngine.Config.Instance.VlcPath;
                 // The path is quoted so spaces survive as one argument. When the player path does
                 // not exist nothing happens and no error is reported.
-                t.Arguments = "\"" + trailer + "\"";
+                startInfo.Arguments = "\"" + trailer + "\"";
                 System.Diagnostics.Process newProcess = new System.Diagnostics.Process();
-                newProcess.StartInfo = t;
+                newProcess.StartInfo = startInfo;
                 newProcess.Start();
             }
         }
@@ -383,8 +383,8 @@ namespace MetaVideoEditorEvolved.Helper
 
                 // The local name is the last segment of the trailer address, so two trailers whose
                 // addresses end in the same file name overwrite each other in the trailer folder.
-                var fn = System.IO.Path.GetFileName(trailerFile.FilePath);
-                var fullFilePath = Path.Combine(mveEngine.Config.Instance.TrailerPath, fn);
+                var fileName = System.IO.Path.GetFileName(trailerFile.FilePath);
+                var fullFilePath = Path.Combine(mveEngine.Config.Instance.TrailerPath, fileName);
 
                 using (var webClient = new System.Net.WebClient())
                 {
@@ -395,7 +395,7 @@ namespace MetaVideoEditorEvolved.Helper
 
                 if (convert)
                 {
-                    var fileWithoutExt = string.Empty;                                        
+                    var convertedFilePath = string.Empty;                                        
 
                     var process = new System.Diagnostics.Process();
                     process.StartInfo.CreateNoWindow = false;
@@ -411,14 +411,14 @@ namespace MetaVideoEditorEvolved.Helper
                         // The target path swaps the extension by text replacement on the whole
                         // path; an extension string that also appears earlier in the path is
                         // replaced there as well. Example: "C:\t\a.mov" becomes "C:\t\a.mpg".
-                        fileWithoutExt = fullFilePath.Replace(System.IO.Path.GetExtension(fullFilePath), ".mpg");
-                        process.StartInfo.Arguments = "\"" + fullFilePath + "\" --sout=#transcode{vcodec=mp2v,vb=4096,acodec=mp2a,ab=192,scale=1,channels=2,deinterlace,audio-sync}:standard{access=file,dst=\"" + fileWithoutExt + "\",mux=ps} vlc://quit";                        
+                        convertedFilePath = fullFilePath.Replace(System.IO.Path.GetExtension(fullFilePath), ".mpg");
+                        process.StartInfo.Arguments = "\"" + fullFilePath + "\" --sout=#transcode{vcodec=mp2v,vb=4096,acodec=mp2a,ab=192,scale=1,channels=2,deinterlace,audio-sync}:standard{access=file,dst=\"" + convertedFilePath + "\",mux=ps} vlc://quit";                        
                     }
 
                     if (format == VideoType.Ts)
                     {
-                        fileWithoutExt = fullFilePath.Replace(System.IO.Path.GetExtension(fullFilePath), ".ts");
-                        process.StartInfo.Arguments = "\"" + fullFilePath + "\" --sout=#transcode{vcodec=h264,acodec=mp3}:standard{access=file,dst=\"" + fileWithoutExt + "\",mux=ts} vlc://quit";                        
+                        convertedFilePath = fullFilePath.Replace(System.IO.Path.GetExtension(fullFilePath), ".ts");
+                        process.StartInfo.Arguments = "\"" + fullFilePath + "\" --sout=#transcode{vcodec=h264,acodec=mp3}:standard{access=file,dst=\"" + convertedFilePath + "\",mux=ts} vlc://quit";                        
                     }
 
                     // Start does not wait for the transcoder to finish; the returned path names a
@@ -427,7 +427,7 @@ namespace MetaVideoEditorEvolved.Helper
                     process.Start();
                     // From here on the converted file, not the download, is what gets stored in
                     // the item.
-                    fullFilePath = fileWithoutExt;                                        
+                    fullFilePath = convertedFilePath;                                        
                 }
 
                 // sync the changes
@@ -503,9 +503,9 @@ namespace MetaVideoEditorEvolved.Helper
             // Flattens every main node with its descendants and keeps the media type of nodes that
             // have an engine item; Distinct leaves each type once.
             var availableMediatypes = from media in RetrieveMainNodesAsMediaItems().Select(media => new { medias = media.AsEnumerable() })
-                                      from mediaType in media.medias
-                                      where mediaType.MveItem != null
-                                      select mediaType.MveItem.Mediatype;
+                                      from mediaItem in media.medias
+                                      where mediaItem.MveItem != null
+                                      select mediaItem.MveItem.Mediatype;
 
             return new Collection<string>(availableMediatypes.Distinct().ToList());
         }
@@ -539,8 +539,8 @@ namespace MetaVideoEditorEvolved.Helper
 
         public void SyncItemToEngine(mveEngine.Item newItem)
         {
-            var itemFromCache = UI.KernelSessionManager.SessionInstance.RealKernel.ItemCollection.ItemsList.First(i => i.Id == newItem.Id.ToString());
-            CopyDataFromCache(itemFromCache, newItem);
+            var engineItem = UI.KernelSessionManager.SessionInstance.RealKernel.ItemCollection.ItemsList.First(i => i.Id == newItem.Id.ToString());
+            CopyDataFromCache(engineItem, newItem);
         }
 
         public string DownloadTrailer(TrailerMediaItem trailerFile, VideoMediaElement item)
