@@ -181,8 +181,7 @@ namespace MetaVideoEditorEvolved.Helper
             mveEngine.Kernel.Instance.ItemCollection.AutoSearchItem(itemToSearch.MveItem);
             // The engine item is read back by id after the search so the caller gets the updated
             // instance; First throws if the search removed it from the list.
-            var items = mveEngine.Kernel.Instance.ItemCollection.ItemsList.Where(item => item.Id == itemToSearch.MediaId.ToString());
-            return items.First();
+            return mveEngine.Kernel.Instance.ItemCollection.ItemsList.Where(item => item.Id == itemToSearch.MediaId.ToString()).First();
         }
 
         public mveEngine.Item AutoSearchMediaItem(VideoMediaElement itemToSearch)
@@ -303,8 +302,7 @@ namespace MetaVideoEditorEvolved.Helper
         {
             // The cache file is named by the item id, matching what LoadLocalDataAndSaveToCache
             // writes.
-            var item = (mveEngine.Item)Serializer.Deserialization(Path.Combine(mveEngine.ApplicationPaths.AppCachePath, id));
-            return item;
+            return (mveEngine.Item)Serializer.Deserialization(Path.Combine(mveEngine.ApplicationPaths.AppCachePath, id));
         }
 
         public void UpdateLocalItemWithOptionsFromPlugin(mveEngine.Item localItem, mveEngine.Item fetchedItem)
@@ -502,8 +500,8 @@ namespace MetaVideoEditorEvolved.Helper
         {
             // Flattens every main node with its descendants and keeps the media type of nodes that
             // have an engine item; Distinct leaves each type once.
-            var availableMediatypes = from media in RetrieveMainNodesAsMediaItems().Select(media => new { medias = media.AsEnumerable() })
-                                      from mediaItem in media.medias
+            var availableMediatypes = from media in RetrieveMainNodesAsMediaItems()
+                                      from mediaItem in media.AsEnumerable()
                                       where mediaItem.MveItem != null
                                       select mediaItem.MveItem.Mediatype;
 
@@ -515,7 +513,7 @@ namespace MetaVideoEditorEvolved.Helper
         {
             // Keeps identity, location, numbering and images, and resets all other metadata.
             // OriginalTitle is filled from Title.
-            var newItem = new mveEngine.Item 
+            return new mveEngine.Item 
             { 
                 Title = mediaItem.Title, 
                 OriginalTitle = mediaItem.Title, 
@@ -533,8 +531,6 @@ namespace MetaVideoEditorEvolved.Helper
                 TrailerFiles = new ObservableCollection<string>(mediaItem.TrailerFiles.Where(trailer => trailer.IndexOf("http://") == -1).ToList()),
                 HasChanged = true
             };
-
-            return newItem;
         }
 
         public void SyncItemToEngine(mveEngine.Item newItem)
